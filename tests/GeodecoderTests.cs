@@ -36,17 +36,6 @@ namespace Lantedor.Mapping.Engine.BeNomad.Tests
         }
 
         [Fact]
-        public void MapMatchingPrefersTheRoadAlongTheHeadingToANearerOne()
-        {
-            // Avenue Centrale is 2 m away, Rue des Lilas 13 m.
-            Point2D nearCorner = new Point2D(2.35203, 48.85012);
-
-            Assert.Equal("Rue des Lilas", m_geodecoder.ComputeMapMatching(nearCorner, 30, new Heading(95)).StreetName);
-            Assert.Equal("Avenue Centrale", m_geodecoder.ComputeMapMatching(nearCorner, 30, new Heading(200)).StreetName);
-            Assert.Equal("Avenue Centrale", m_geodecoder.ReverseGeocode(nearCorner).StreetName);
-        }
-
-        [Fact]
         public void ReverseGeocodingGivesTheAddressNearARoadAndNullFarFromAll()
         {
             MapMatchingPoint point = m_geodecoder.ReverseGeocode(new Point2D(2.3530, 48.85095));

@@ -27,15 +27,16 @@ namespace Geodecode
             {
                 string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 double[] values = new double[4];
-                if (parts.Length != 4 || !Array.TrueForAll(parts, p => double.TryParse(p, NumberStyles.Float, CultureInfo.InvariantCulture, out _)))
+                bool valid = parts.Length == 4;
+                for (int i = 0; valid && i < 4; i++)
+                {
+                    valid = double.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out values[i]);
+                }
+
+                if (!valid)
                 {
                     Console.WriteLine("skipped: not four numbers: " + line);
                     continue;
-                }
-
-                for (int i = 0; i < 4; i++)
-                {
-                    values[i] = double.Parse(parts[i], CultureInfo.InvariantCulture);
                 }
 
                 Point2D location = new Point2D(values[0], values[1]);
