@@ -28,20 +28,18 @@ namespace SIVLib.Geocoding
     public readonly record struct GeoDblPoint(double X, double Y);
 
     /// <summary>
-    /// A GPS fix: its position in map units, its speed and its compass angle in degrees.
+    /// A GPS fix: its position in map units and its compass angle in degrees; the speed is taken
+    /// and not used here.
     /// </summary>
     public class GPSMeasure
     {
         public GPSMeasure(GeoPoint position, ushort speed, short angle)
         {
             Position = position;
-            Speed = speed;
             Angle = angle;
         }
 
         public GeoPoint Position { get; }
-
-        public ushort Speed { get; }
 
         public short Angle { get; }
 

@@ -65,7 +65,7 @@ namespace SIVLib.Rendering.WPF
 
         public float Factor { get; private set; } = DefaultFactor;
 
-        public float InitFactor { get; private set; } = DefaultFactor;
+        public float InitFactor { get; } = DefaultFactor;
 
         public GeoPoint RealCenterPoint
         {
