@@ -741,8 +741,8 @@ namespace Lantedor.Mapping.Engine.BeNomad
             }
 
             // Convert to Geo Point
-            GeoPoint min = this.CoordinateToGeoPoint(new Coordinate(yMin, xMax));
-            GeoPoint max = this.CoordinateToGeoPoint(new Coordinate(yMax, xMin));
+            GeoPoint min = this.CoordinateToGeoPoint(new Coordinate(yMin, xMin));
+            GeoPoint max = this.CoordinateToGeoPoint(new Coordinate(yMax, xMax));
             m_map.Zoom(new GeoRect(min, max), false);
 
             // all waypoints should be visible in the current map view
@@ -1015,7 +1015,7 @@ namespace Lantedor.Mapping.Engine.BeNomad
                 }
                 // The map rotates only when the heading differs from the current angle by more
                 // than MinAngleToRotateMap, which keeps small heading jitter from turning the map.
-                if ((new Heading(m_map.ZAngle, AngleUnit.Degree) - heading).GetAbsolute() > minAngleToRotateMap)
+                if ((new Heading(-m_map.ZAngle, AngleUnit.Degree) - heading).GetAbsolute() > minAngleToRotateMap)
                 {
                     m_map.ZAngle = (int)-heading.MapDegree;
                 }
