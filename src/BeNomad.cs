@@ -28,7 +28,7 @@ namespace Lantedor.Mapping.Engine.BeNomad
         private const float MinScaleZoom = 0.5f;
 
         #region Fields
-        private bool m_isMaprotating;
+        private bool m_isMapRotating;
         private bool m_isMouseDown;
         private Point m_lastPoint;
         private double m_previousRotation;
@@ -118,10 +118,10 @@ namespace Lantedor.Mapping.Engine.BeNomad
             // a pan.
             if (MouseDown != null)
             {
-                HandledEventArgs handlEvt = new HandledEventArgs(e.Handled);
-                this.MouseDown(this, handlEvt);
+                HandledEventArgs handledEventArgs = new HandledEventArgs(e.Handled);
+                this.MouseDown(this, handledEventArgs);
 
-                e.Handled = handlEvt.Handled;
+                e.Handled = handledEventArgs.Handled;
             }
 
             if (!e.Handled)
@@ -264,7 +264,7 @@ namespace Lantedor.Mapping.Engine.BeNomad
         private void OnMapViewChanged(object sender, ViewEventArgs eventArgs)
         {
             // Changes made during a rotation or the load-time fit are not sent to the host.
-            if (m_ignoreViewChanged || m_isMaprotating)
+            if (m_ignoreViewChanged || m_isMapRotating)
             {
                 return;
             }
@@ -278,7 +278,7 @@ namespace Lantedor.Mapping.Engine.BeNomad
         private void OnRefreshed()
         {
             // Refreshes during a rotation are not reported to the host.
-            if (m_isMaprotating)
+            if (m_isMapRotating)
             {
                 return;
             }
@@ -623,17 +623,17 @@ namespace Lantedor.Mapping.Engine.BeNomad
         /// </summary>
         public LatLngRectangle GetViewArea(bool withProjectionCorrection)
         {
-            LatLngRectangle pt = new LatLngRectangle();
+            LatLngRectangle area = new LatLngRectangle();
 
             var xMin = Wgs84ToDd(m_map.RealRect.Min.X);
             var xMax = Wgs84ToDd(m_map.RealRect.Max.X);
             var yMin = Wgs84ToDd(m_map.RealRect.Min.Y);
             var yMax = Wgs84ToDd(m_map.RealRect.Max.Y);
 
-            pt.BottomRight = new Coordinate(yMin, xMax);
-            pt.TopLeft = new Coordinate(yMax, xMin);
+            area.BottomRight = new Coordinate(yMin, xMax);
+            area.TopLeft = new Coordinate(yMax, xMin);
 
-            return pt;
+            return area;
         }
 
         /// <summary>
@@ -970,10 +970,9 @@ namespace Lantedor.Mapping.Engine.BeNomad
         /// </summary>
         private Coordinate GeoPointsToCoordinates(GeoPoint point)
         {
-            // X holds the longitude, even though the local variable is named latitude; Coordinate
-            // takes the latitude first.
-            var latitude = Wgs84ToDd(point.X);
-            return new Coordinate(Wgs84ToDd(point.Y), latitude);
+            // X holds the longitude; Coordinate takes the latitude first.
+            var longitude = Wgs84ToDd(point.X);
+            return new Coordinate(Wgs84ToDd(point.Y), longitude);
         }
 
         private void RefreshAll()
@@ -982,14 +981,14 @@ namespace Lantedor.Mapping.Engine.BeNomad
             this.OnRefreshed();
         }
         /// <summary>
-        /// m_isMaprotating is reset in the finally block so that an exception does not leave view
+        /// m_isMapRotating is reset in the finally block so that an exception does not leave view
         /// and refresh events blocked.
         /// </summary>
         private void RotateMap(Heading heading)
         {
             try
             {
-                m_isMaprotating = true;
+                m_isMapRotating = true;
                 Angle minAngleToRotateMap = new Angle(this.MinAngleToRotateMap);
                 if (SnapMapRotationTo90Degrees)
                 {
@@ -1021,18 +1020,18 @@ namespace Lantedor.Mapping.Engine.BeNomad
                 }
                 // The delta is measured from the last heading that was passed in, even when the
                 // map was not rotated.
-                var theDeltaAngle = (heading.MapDegree - this.m_previousRotation);
+                var deltaAngle = heading.MapDegree - this.m_previousRotation;
 
                 if (this.MapRotated != null)
                 {
-                    this.MapRotated(this, new RotationEventArgs(theDeltaAngle, heading.MapDegree));
+                    this.MapRotated(this, new RotationEventArgs(deltaAngle, heading.MapDegree));
                 }
 
                 this.m_previousRotation = heading.MapDegree;
             }
             finally
             {
-                m_isMaprotating = false;
+                m_isMapRotating = false;
             }
         }
 

@@ -74,18 +74,18 @@ namespace Lantedor.Mapping.Engine.BeNomad
         }
 
         /// <summary>
-        /// Check if the roadSegment1 is equals to roadSegement2
+        /// Check if the roadSegment1 is equals to roadSegment2
         /// SVSForm does not inherit from object, so we cannot implement == in a class which inherits SVSForm
         /// We implement this method to replace ==
         /// </summary>
         /// <param name="roadSegment1">The first road segment</param>
-        /// <param name="roadSegement2">The second road segment</param>
+        /// <param name="roadSegment2">The second road segment</param>
         /// <returns>True if the segments are equals, false otherwise.</returns>
-        internal static bool IsEqualsTo(this SVSForm roadSegment1, SVSForm roadSegement2)
+        internal static bool IsEqualsTo(this SVSForm roadSegment1, SVSForm roadSegment2)
         {
             // Two segments count as equal when they have the same bounding rectangle, so different
             // segments with the same rectangle also compare equal.
-            return roadSegment1.BoundingRect == roadSegement2.BoundingRect;
+            return roadSegment1.BoundingRect == roadSegment2.BoundingRect;
         }
     }
 }
