@@ -767,8 +767,7 @@ namespace Lantedor.Mapping.Engine.BeNomad
             float currentScale = m_map.CurrentScale / 1.3f;
             if (currentScale < MinScaleZoom)
             {
-                currentScale = MinScaleZoom;
-                m_map.Zoom(currentScale, false);
+                m_map.Zoom(MinScaleZoom, false);
             }
 
             RefreshAll();
@@ -937,7 +936,7 @@ namespace Lantedor.Mapping.Engine.BeNomad
        
         private GeoPoint CoordinateToGeoPoint(Coordinate coordinate)
         {
-            return new GeoPoint((GPSMeasure.DDtoWGS84(coordinate.Longitude, MapGeoScale)), (GPSMeasure.DDtoWGS84(coordinate.Latitude, MapGeoScale)));
+            return new GeoPoint(GPSMeasure.DDtoWGS84(coordinate.Longitude, MapGeoScale), GPSMeasure.DDtoWGS84(coordinate.Latitude, MapGeoScale));
         }
         /// <summary>
         /// Called with no button when the button was released outside the control. Ending a pan

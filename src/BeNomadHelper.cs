@@ -16,10 +16,10 @@ namespace Lantedor.Mapping.Engine.BeNomad
 
             if (geoCoord > 0)
             {
-                return (int)(System.Math.Ceiling(geoCoord));
+                return (int)System.Math.Ceiling(geoCoord);
             }
 
-            return (int)(System.Math.Floor(geoCoord));
+            return (int)System.Math.Floor(geoCoord);
         }
 
         internal static GeoPoint CoordinatesToGeoPoints(Point2D coordinate, uint geoScale)
@@ -42,8 +42,8 @@ namespace Lantedor.Mapping.Engine.BeNomad
             if (geoScale == 0)
                 return new Point2D(0, 0);
 
-            var longitude = geoDblPoint.X / (double)geoScale;
-            var latitude = geoDblPoint.Y / (double)geoScale;
+            var longitude = geoDblPoint.X / geoScale;
+            var latitude = geoDblPoint.Y / geoScale;
 
             return new Point2D(longitude, latitude);
         }
@@ -53,8 +53,8 @@ namespace Lantedor.Mapping.Engine.BeNomad
             if (geoScale == 0)
                 return new Point2D(0, 0);
 
-            var longitude = (double)(geoPoint.X) / (double)geoScale;
-            var latitude = (double)(geoPoint.Y) / (double)geoScale;
+            var longitude = (double)geoPoint.X / geoScale;
+            var latitude = (double)geoPoint.Y / geoScale;
 
             return new Point2D(longitude, latitude);
         }
